@@ -56,8 +56,9 @@ namespace RemoveLMWIN
         static String strRegKeySharedDlls = @"SOFTWARE\WOW6432Node\Microsoft\Windows\CurrentVersion\SharedDlls";
         static String strRegKeySharedDlls32 = @"SOFTWARE\Microsoft\Windows\CurrentVersion\SharedDlls";
         /// <summary>
-        /// These value names are written with doubled backslashes. ReplaceArray swaps the leading
-        /// LMWIN prefix for the detected install folder before removal.
+        /// These value names are written with doubled backslashes, as a .reg export shows them.
+        /// ReplaceArray halves them and swaps the leading LMWIN prefix for the detected install
+        /// folder before removal.
         /// </summary>
         static String[] strRegValueSharedDlls = new String[] {
         @"C:\\Program Files (x86)\\DORDARIO\\LMWIN\\irdantdrv.dll",
@@ -121,8 +122,8 @@ namespace RemoveLMWIN
         };
         static String strRegKeyInstallerFolders = @"SOFTWARE\Microsoft\Windows\CurrentVersion\Installer\Folders";
         /// <summary>
-        /// The parent DORDARIO entry lacks the LMWIN prefix, so ReplaceArray leaves it exactly as
-        /// written.
+        /// The parent DORDARIO entry lacks the LMWIN prefix, so ReplaceArray only halves its
+        /// backslashes.
         /// </summary>
         static String[] strRegValueInstallerFolders = new String[] {
         @"C:\\Program Files (x86)\\DORDARIO\\LMWIN\\",
@@ -239,14 +240,15 @@ namespace RemoveLMWIN
         }
 
         /// <summary>
-        /// Changes the array in place. Only entries containing the literal prefix are changed; all
-        /// others keep their text.
+        /// Changes the array in place. Doubled backslashes are halved first, so an install folder
+        /// that holds them keeps them; then entries containing the literal prefix get the install
+        /// folder in its place.
         /// </summary>
         private void ReplaceArray(String[] strArray)
         {
             for (int i = 0; i < strArray.Length; i++)
             {
-                strArray[i] = strArray[i].Replace(@"C:\\Program Files (x86)\\DORDARIO\\LMWIN\\", strInstallDirPath);
+                strArray[i] = strArray[i].Replace(@"\\", @"\").Replace(@"C:\Program Files (x86)\DORDARIO\LMWIN\", strInstallDirPath);
             }
         }
 
@@ -458,6 +460,7 @@ namespace RemoveLMWIN
             RemoveKey(strRegKeyUserDataProducts);
 
             RemoveKey(strRegKeyUninstallEN);
+            RemoveKey(strRegKeyUninstallEN32);
 
             return true;
         }
