@@ -42,9 +42,9 @@ namespace RemoveLMWIN.Tests
         public void Dispose()
         {
             Directory.Delete(Path.GetDirectoryName(strInstallDir), true);
-            if (Directory.Exists("/InstallShield Installation Information"))
+            if (Directory.Exists(Path.GetDirectoryName(strInstallShieldDir)))
             {
-                Directory.Delete("/InstallShield Installation Information", true);
+                Directory.Delete(Path.GetDirectoryName(strInstallShieldDir), true);
             }
             foreach (String strShortcut in strShortcuts)
             {
@@ -189,11 +189,11 @@ namespace RemoveLMWIN.Tests
                 strComponents + "48C68BDD91FBBC543B815D5CADA893A1", strComponents + "5B26028035B0628479049D1B2E8A73C7",
                 strComponents + "6FB6A9EBFAE23FF4EAC4D9B3BFEBDDF6", strComponents + "83669D45072EB344A895EFCA76A5E64F",
                 strComponents + "93A2BD5A95F3E6145818981DBE7D8570", strComponents + "9ACE8D767B1723242A35D8A36DA2798D",
-                strComponents + "FB9B9DB386317E746B7A052195B167C7" })
+                strComponents + "FB9B9DB386317E746B7A052195B167C7",
+                @"SOFTWARE\Classes\Installer\UpgradeCodes\6E4CC60A7DF35A14D8DC0D137226B470" })
             {
                 listed[strKey] = new String[] { };
             }
-            listed[@"SOFTWARE\Classes\Installer\UpgradeCodes\6E4CC60A7DF35A14D8DC0D137226B470"] = new String[] { };
             return listed;
         }
 
@@ -259,28 +259,28 @@ namespace RemoveLMWIN.Tests
         {
             int nStep = 0, nTick = 0;
             Timer timer = null;
-            EventHandler tick = null;
-            tick = (sender, e) =>
+            void StartTimer()
             {
-                ((Timer)sender).Dispose();
                 timer = new Timer { Interval = 50 };
-                timer.Tick += tick;
-                timer.Start();
-                if (++nTick > 200)
+                timer.Tick += (sender, e) =>
                 {
-                    foreach (Form form in Application.OpenForms.Cast<Form>().ToArray())
+                    ((Timer)sender).Dispose();
+                    StartTimer();
+                    if (++nTick > 200)
                     {
-                        form.Close();
+                        foreach (Form form in Application.OpenForms.Cast<Form>().ToArray())
+                        {
+                            form.Close();
+                        }
                     }
-                }
-                else if (nStep < steps.Length && !steps[nStep++]())
-                {
-                    nStep--;
-                }
-            };
-            timer = new Timer { Interval = 50 };
-            timer.Tick += tick;
-            timer.Start();
+                    else if (nStep < steps.Length && !steps[nStep++]())
+                    {
+                        nStep--;
+                    }
+                };
+                timer.Start();
+            }
+            StartTimer();
             typeof(Form1).Assembly.EntryPoint.Invoke(null, null);
             timer.Dispose();
             Assert.True(nTick <= 200, "Main still ran after step " + nStep + " of " + steps.Length);
