@@ -160,8 +160,8 @@ namespace RemoveLMWIN
         };
 
         /// <summary>
-        /// Grows by one for each folder that RemoveFiles fails to delete. If it is still empty
-        /// after removal, the success message is shown.
+        /// Emptied when RemoveFiles starts, then grows by one for each folder that it fails to
+        /// delete. If it is still empty after removal, the success message is shown.
         /// </summary>
         String[] strNotRemoveFile = new String[] { };
 
@@ -185,12 +185,17 @@ namespace RemoveLMWIN
             }
             if (reg != null)
             {
-                strInstallDirPath = (String)reg.GetValue("INSTALLDIR", Environment.GetFolderPath(Environment.SpecialFolder.ProgramFilesX86) + @"\DORDARIO\LMWIN\");
+                // An empty value names no folder, so the fallback stays.
+                String strInstallDir = (String)reg.GetValue("INSTALLDIR", "");
+                if (strInstallDir != "")
+                {
+                    strInstallDirPath = strInstallDir;
+                }
                 reg.Close();
             }
 
             // Runs after the LMWINJ lookup, so InstallLocation from this uninstall key overrides
-            // INSTALLDIR when both keys exist.
+            // INSTALLDIR when it holds a folder; a missing or empty one leaves INSTALLDIR in force.
             if (Environment.Is64BitProcess)
             {
                 reg = Registry.LocalMachine.OpenSubKey(strRegKeyUninstallEN);
@@ -201,7 +206,11 @@ namespace RemoveLMWIN
             }
             if (reg != null)
             {
-                strInstallDirPath = (String)reg.GetValue("InstallLocation", Environment.GetFolderPath(Environment.SpecialFolder.ProgramFilesX86) + @"\DORDARIO\LMWIN\");
+                String strInstallLocation = (String)reg.GetValue("InstallLocation", "");
+                if (strInstallLocation != "")
+                {
+                    strInstallDirPath = strInstallLocation;
+                }
                 reg.Close();
             }
 
@@ -288,6 +297,7 @@ namespace RemoveLMWIN
         {
             bool bRet = true;
 
+            strNotRemoveFile = new String[] { };
             foreach ( String strDir in strDirPath )
             {
                 if (Directory.Exists(strDir))

@@ -56,7 +56,7 @@ namespace RemoveLMWIN.Tests
         public void Start_lists_the_folders_to_delete_and_shows_the_version()
         {
             String strDirs = null, strTitle = null;
-            RunMain(() =>
+            Func<bool> read = () =>
             {
                 Form form = Application.OpenForms.OfType<Form1>().FirstOrDefault();
                 if (form == null)
@@ -66,11 +66,18 @@ namespace RemoveLMWIN.Tests
                 strDirs = form.Controls["labelDir"].Text;
                 strTitle = form.Text;
                 return true;
-            }, Press("buttonCancel"));
+            };
+            RunMain(read, Press("buttonCancel"));
 
             Assert.Equal(strInstallDir + "\\\r\n\\InstallShield Installation Information\\{C52B82FF-B538-4D34-8AA8-6CE1ECCC9A34}\\\r\n", strDirs);
             Version version = typeof(Form1).Assembly.GetName().Version;
             Assert.EndsWith(" Ver." + version.Major + "." + version.Minor + "." + version.Build, strTitle);
+
+            // An empty InstallLocation names no folder: INSTALLDIR stays in force.
+            SetValue(@"SOFTWARE\WOW6432Node\" + strUninstallEN, "InstallLocation", "");
+            RunMain(read, Press("buttonCancel"));
+
+            Assert.StartsWith(strInstallDir + "J\\\r\n", strDirs);
         }
 
         [Fact]
